@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Management;
 using System.Threading;
@@ -55,6 +56,65 @@ namespace ZeroOut
                 playSoundOnComplete = dialog.PlaySoundOnComplete;
                 threadPriority = dialog.SelectedThreadPriority;
             }
+        }
+
+        private void WipeBtn_Click(object sender, RoutedEventArgs e)
+        {
+            DriveInfoModel drive = DrivesListBox.SelectedItem as DriveInfoModel;
+            if (drive == null)
+            {
+                new ConfirmDialog("Select a drive to wipe first.", true, "No drive selected") { Owner = this }.ShowDialog();
+                return;
+            }
+
+            ConfirmDialog confirm = new ConfirmDialog($"Every byte of disk {drive.DiskIndex}, {drive.DisplayName} ({drive.TotalCapacity}), will be overwritten with zeros. Everything on it will be lost.",
+                false, "Wipe this drive?", "Cancel", "Wipe") { Owner = this };
+            confirm.ShowDialog();
+            if (!confirm.IsConfirmed)
+            {
+                return;
+            }
+
+            // Settings stays disabled until the wipe ends, so the thread reads settings that can't change.
+            WipeBtn.IsEnabled = false;
+            SettingsBtn.IsEnabled = false;
+            Thread wipeThread = new Thread(() => RunWipe(drive)) { IsBackground = true, Priority = threadPriority };
+            wipeThread.Start();
+        }
+
+        private void RunWipe(DriveInfoModel drive)
+        {
+            string title = "Wipe complete";
+            string message;
+            try
+            {
+                DriveWiper.Wipe(drive, verifyAfterWipe, postFormat, volumeLabel, (phase, percent) => Dispatcher.InvokeAsync(() =>
+                {
+                    StatusTextBlock.Text = $"{phase}: {percent}%";
+                    WipeProgressBar.Value = percent;
+                }));
+                message = $"Disk {drive.DiskIndex} was overwritten with zeros" + (verifyAfterWipe ? " and verified" : string.Empty)
+                    + (postFormat == "RAW / Unallocated" ? ", and left unallocated." : $", then formatted as {postFormat}.");
+            }
+            catch (Exception ex)
+            {
+                title = "Wipe failed";
+                message = ex.Message;
+            }
+
+            // InvokeAsync keeps this behind the progress updates already queued.
+            Dispatcher.InvokeAsync(() =>
+            {
+                if (playSoundOnComplete)
+                {
+                    SettingsDialog.PlayCompletionChime();
+                }
+                StatusTextBlock.Text = title;
+                new ConfirmDialog(message, true, title) { Owner = this }.ShowDialog();
+                WipeBtn.IsEnabled = true;
+                SettingsBtn.IsEnabled = true;
+                LoadDrives();
+            });
         }
     }
 }
