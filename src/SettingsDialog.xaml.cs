@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Resources;
 using System.Threading;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 
 namespace ZeroOut
 {
